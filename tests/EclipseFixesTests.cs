@@ -31,8 +31,9 @@ public class EclipseFixesTests
     public void AClickReachesTheCallbackOnceAndARepeatWithinTheWindowIsDropped()
     {
         var clicked = new List<int>();
-        var first = Tab.ShowRow(10, true, stat => clicked.Add(stat));
-        var second = Tab.ShowRow(11, true, stat => clicked.Add(stat));
+        Action<int> onClicked = stat => clicked.Add(stat); // one callback for the tab, as in Eclipse
+        var first = Tab.ShowRow(10, true, onClicked);
+        var second = Tab.ShowRow(11, true, onClicked);
 
         Click(first);
         Click(first);
