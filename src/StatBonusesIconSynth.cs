@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using BepInEx.Logging;
 using HarmonyLib;
 
@@ -22,8 +24,7 @@ internal static class StatBonusesIconSynth
         if (_applied) return;
         try
         {
-            const string wFieldName = "WeaponTypeIconSpriteNames";
-            var wAdditions = new System.Collections.Generic.Dictionary<string, string[]>
+            var weaponAdditions = new Dictionary<string, string[]>
             {
                 ["Unarmed"]      = new[] { "strength_level_icon", "Poneti_Icon_Sword_v2_48" },
                 ["FishingPole"]  = new[] { "Poneti_Icon_Engineering_59_mega_fishingrod", "Stunlock_Icon_Bag_Background_Fish" },
@@ -31,16 +32,15 @@ internal static class StatBonusesIconSynth
                 ["Daggers"]      = new[] { "Poneti_Icon_Dagger_v2_01", "Poneti_Icon_Sword_v2_48" },
                 ["Claws"]        = new[] { "Poneti_Icon_Dagger_v2_01", "Poneti_Icon_Sword_v2_48" },
             };
-            Extend(wFieldName, wAdditions);
+            Extend("WeaponTypeIconSpriteNames", weaponAdditions);
 
-            const string bFieldName = "BloodTypeIconSpriteNames";
-            var bAdditions = new System.Collections.Generic.Dictionary<string, string[]>
+            var bloodAdditions = new Dictionary<string, string[]>
             {
                 ["Immortal"]  = new[] { "BloodType_Draculin_Big", "BloodType_Draculin_Small", "Stunlock_Icons_spellbook_blood" },
                 ["VBlood"]    = new[] { "MobLevel_Skull", "BloodType_Draculin_Small", "Stunlock_Icons_spellbook_blood" },
                 ["GateBoss"]  = new[] { "MobLevel_Skull", "BloodType_Draculin_Small", "Stunlock_Icons_spellbook_blood" },
             };
-            Extend(bFieldName, bAdditions);
+            Extend("BloodTypeIconSpriteNames", bloodAdditions);
 
             // Reached only if neither Extend threw; a missing field or wrong type only logs a
             // warning and still counts as applied.
@@ -56,7 +56,7 @@ internal static class StatBonusesIconSynth
     /// Each key is added at most once; a key already in the table keeps its existing sprite names,
     /// so repeated runs add nothing.
     /// </summary>
-    private static void Extend(string fieldName, System.Collections.Generic.Dictionary<string, string[]> additions)
+    private static void Extend(string fieldName, Dictionary<string, string[]> additions)
     {
         // Reach the static field on the Tab type through the IDictionary interface.
         var fi = AccessTools.Field(EclipseTypes.Tab, fieldName);
@@ -67,8 +67,7 @@ internal static class StatBonusesIconSynth
         }
         // Null target because the field is static; a null value fails the IDictionary test and is
         // skipped with a warning.
-        var raw = fi.GetValue(null);
-        if (raw is not System.Collections.IDictionary dict)
+        if (fi.GetValue(null) is not IDictionary dict)
         {
             EclipseFixesPlugin.Logger?.LogWarning($"StatBonusesIconSynth: {fieldName} is not an IDictionary.");
             return;
