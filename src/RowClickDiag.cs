@@ -14,8 +14,7 @@ internal static class RowClickDiag
 {
     private const float ClickDebounceSeconds = 0.3f;
 
-    private static readonly Type? RowT = EclipseTypes.Tab is not { } tt
-        ? null : tt.GetNestedType("StatBonusRow", BindingFlags.NonPublic);
+    private static readonly Type? RowT = EclipseTypes.Tab?.GetNestedType("StatBonusRow", BindingFlags.NonPublic);
 
     private static readonly PropertyInfo? PButton    = RowT?.GetProperty("Button",    BindingFlags.Public | BindingFlags.Instance);
     private static readonly PropertyInfo? PRoot       = RowT?.GetProperty("Root",       BindingFlags.Public | BindingFlags.Instance);
@@ -41,7 +40,7 @@ internal static class RowClickDiag
         }
 
         object? button = PButton.GetValue(row);
-        object? root = PRoot != null ? PRoot.GetValue(row) : null;
+        object? root = PRoot?.GetValue(row);
         // Root may be a Component or a GameObject; either form yields the GameObject, otherwise
         // the name falls back to "?".
         GameObject? go = (root as Component)?.gameObject ?? root as GameObject;
@@ -78,19 +77,19 @@ internal static class RowClickDiag
     {
         ue.AddListener(new Action(() =>
         {
-            int aIdx = -1;
+            int statIndex = -1;
             // Read at click time, not at attach time, so a row reused for another stat reports its
             // current index; a failed read leaves -1.
-            try { aIdx = Convert.ToInt32(PStatIndex!.GetValue(row)); } catch { }
+            try { statIndex = Convert.ToInt32(PStatIndex!.GetValue(row)); } catch { }
             string handlerName = onClicked?.Method.Name ?? "NULL";
 
             var logger = EclipseFixesPlugin.Logger;
             if (logger is not null)
-                logger.LogInfo($"[ClickDiag] row click: stat={aIdx}, go={goName}, handler={handlerName}");
+                logger.LogInfo($"[ClickDiag] row click: stat={statIndex}, go={goName}, handler={handlerName}");
 
             // Suppress duplicate sends if the same click fires this
             // listener twice in quick succession.
-            string key = $"{handlerName}:{aIdx}";
+            string key = $"{handlerName}:{statIndex}";
             float nowT = Time.realtimeSinceStartup;
             // Keyed by handler name and stat index, so a second click on the same stat within 0.3
             // s is dropped, e.g. clicks at 10.0 s and 10.2 s send once, and a third at 10.35 s is
@@ -98,7 +97,7 @@ internal static class RowClickDiag
             if (_lastAcceptedClick.TryGetValue(key, out float prev) && nowT - prev < ClickDebounceSeconds)
             {
                 if (logger is not null)
-                    logger.LogInfo($"[ClickDiag] debounced duplicate click: stat={aIdx}, handler={handlerName} ({ClickDebounceSeconds:0.0}s window) - command NOT sent");
+                    logger.LogInfo($"[ClickDiag] debounced duplicate click: stat={statIndex}, handler={handlerName} ({ClickDebounceSeconds:0.0}s window) - command NOT sent");
                 return;
             }
             // Only accepted clicks update the timestamp, so rapid repeated clicks do not keep
@@ -108,7 +107,7 @@ internal static class RowClickDiag
             // The debounce entry is still recorded when there is no callback, so such clicks only
             // produce log lines.
             if (onClicked is null) return;
-            try { onClicked(aIdx); }
+            try { onClicked(statIndex); }
             catch (Exception ex) { EclipseFixesPlugin.Logger?.LogError($"[ClickDiag] click handler threw: {ex}"); }
         }));
     }
@@ -147,8 +146,7 @@ internal static class RowClickDiag
                 logger?.LogInfo("[ClickDiag] fallback: AddComponent<T> not found.");
                 return;
             }
-            var addCompReal = addCompM.MakeGenericMethod(ssbType);
-            var comp = addCompReal.Invoke(go, null);
+            var comp = addCompM.MakeGenericMethod(ssbType).Invoke(go, null);
 
             // Read onClick using same GetProperty path as the primary attach.
             var clickVal = comp?.GetType()
